@@ -1,0 +1,24 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace SilverlightApplication1
+{
+    public partial class MainPage : UserControl
+    {
+        public MainPage()
+        {
+            InitializeComponent();
+        }
+
+        private void RadGridView1_DataLoaded(object sender, EventArgs e)
+        {
+            this.Dispatcher.BeginInvoke(() =>
+            {
+                this.RadGridView1.CurrentItem = null;
+            });
+        }
+    }
+}
