@@ -14,6 +14,7 @@ namespace SilverlightApplication1
             this.UnhandledException += this.Application_UnhandledException;
 
             InitializeComponent();
+            this.ApplicationLifetimeObjects.Add(new WebContext());
         }
 
         private void Application_Startup(object sender, StartupEventArgs e)

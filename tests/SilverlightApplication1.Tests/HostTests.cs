@@ -20,6 +20,7 @@ namespace SilverlightApplication1.Tests
             Assert.NotNull(page.RadGridView1);
             Assert.Equal(new[] { 10308, 10365, 10625, 10643, 10692, 10702 }, page.RadGridView1.ItemsSource.Cast<Order>().Select(o => o.OrderID));
             Assert.Null(page.RadGridView1.CurrentItem);
+            Assert.Same(Application.Current.ApplicationLifetimeObjects.OfType<WebContext>().Single(), WebContext.Current);
         }
 
         [Fact]
