@@ -32,9 +32,7 @@ namespace SilverlightApplication1.Tests
             using (var site = new Site())
             {
                 NorthwindDomainContext context = Site.Context(site.Address);
-                await Site.Done(context.Load(context.GetCustomersQuery()));
-                await Site.Done(context.Load(context.GetOrdersQuery()));
-                await Site.Done(context.Load(context.GetOrder_DetailsQuery()));
+                await Site.Load(context);
                 Order order = context.Orders.Single(o => o.OrderID == 10643);
                 Customer customer = context.Customers.Single(c => c.CustomerID == "ALFKI");
                 Assert.Equal(new[] { 10643, 10692, 10702 }, customer.Orders.Select(o => o.OrderID));

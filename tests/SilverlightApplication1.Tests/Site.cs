@@ -37,6 +37,13 @@ namespace SilverlightApplication1.Tests
             return new NorthwindDomainContext(new Uri(address, "SilverlightApplication1-Web-NorthwindDomainService.svc"));
         }
 
+        public static async Task Load(NorthwindDomainContext context)
+        {
+            await Done(context.Load(context.GetCustomersQuery()));
+            await Done(context.Load(context.GetOrdersQuery()));
+            await Done(context.Load(context.GetOrder_DetailsQuery()));
+        }
+
         public static async Task<T> Done<T>(T operation) where T : OperationBase
         {
             for (int i = 0; i < 600 && !operation.IsComplete; i++)

@@ -15,9 +15,7 @@ namespace SilverlightApplication1.Tests
             using (var site = new Site())
             {
                 NorthwindDomainContext context = Site.Context(site.Address);
-                await Site.Done(context.Load(context.GetCustomersQuery()));
-                await Site.Done(context.Load(context.GetOrdersQuery()));
-                await Site.Done(context.Load(context.GetOrder_DetailsQuery()));
+                await Site.Load(context);
                 var customer = new Customer { CustomerID = "NEWCO", CompanyName = "New Company" };
                 context.Customers.Add(customer);
                 var order = new Order { ShipCity = "Berlin" };
@@ -33,9 +31,7 @@ namespace SilverlightApplication1.Tests
                 Assert.False(context.HasChanges);
 
                 NorthwindDomainContext next = Site.Context(site.Address);
-                await Site.Done(next.Load(next.GetCustomersQuery()));
-                await Site.Done(next.Load(next.GetOrdersQuery()));
-                await Site.Done(next.Load(next.GetOrder_DetailsQuery()));
+                await Site.Load(next);
                 Assert.Equal(new[] { 10703 }, next.Customers.Single(c => c.CustomerID == "NEWCO").Orders.Select(o => o.OrderID));
                 Assert.Equal(5m, next.Orders.Single(o => o.OrderID == 10308).Freight);
                 Assert.Equal(new[] { 39, 46 }, next.Order_Details.Where(d => d.OrderID == 10643).Select(d => d.ProductID));
